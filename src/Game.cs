@@ -487,7 +487,7 @@ public class Game : MonoBehaviour
 				}
 
 				// if we click on the dice
-				if(Input.GetMouseButtonDown(0))
+				else if(Input.GetMouseButtonDown(0))
 				{
 					// shoot mouse position into the world
 					Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
@@ -504,8 +504,6 @@ public class Game : MonoBehaviour
 					}
 				}
 
-			// The space key and a click in the same frame could each start a roll; both checks are
-			// evaluated in ROLLDICE.
 			break;
 		}
 	}

@@ -208,4 +208,16 @@ public class GameTests
 		Assert.Contains($"gizmo {Color.green}: (0.00, 0.20, 0.00) (2.00, 0.20, 0.00)", seen);
 		Assert.Contains($"gizmo {Color.red}: (2.00, 0.40, 0.00) (0.00, 0.40, 0.00)", seen);
 	}
+
+	[Fact]
+	public void SpaceAndAClickInOneFrameGiveOneRoll()
+	{
+		Game game = Start(1);
+		Input.Press(KeyCode.Space);
+		Host.Type("click 560 240");
+		string seen = Seen();
+		Assert.Equal(1, Count(seen, "sound DiceThrow"));
+		Assert.Equal(1, TileOf(game.playerOne[0]));
+		Assert.Equal("text Information: PLAYER 2 ROLL DICE", LastText(seen));
+	}
 }
