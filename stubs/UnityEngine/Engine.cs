@@ -160,7 +160,7 @@ namespace UnityEngine
 
 		public static void Show(string line) => Console.WriteLine(line);
 
-		static List<T> Active<T>() => GameObject.all.Where(o => o.activeSelf).SelectMany(o => o.components.OfType<T>()).ToList();
+		internal static List<T> Active<T>() => GameObject.all.Where(o => o.activeSelf).SelectMany(o => o.components.OfType<T>()).ToList();
 
 		public static void Frame(float deltaTime)
 		{

@@ -74,19 +74,18 @@ namespace UnityEngine
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
 		{
 			hitInfo = new RaycastHit { distance = maxDistance };
-			foreach(GameObject o in GameObject.all)
+			foreach(SphereCollider sphere in Engine.Active<SphereCollider>())
 			{
-				SphereCollider sphere = o.GetComponent<SphereCollider>();
-				if(sphere == null || !o.activeSelf || (layerMask & (1 << o.layer)) == 0)
+				if((layerMask & (1 << sphere.gameObject.layer)) == 0)
 					continue;
-				Vector3 toCentre = o.transform.position - ray.origin;
+				Vector3 toCentre = sphere.transform.position - ray.origin;
 				float along = Vector3.Dot(toCentre, ray.direction);
 				float missBySquared = Vector3.Dot(toCentre, toCentre) - along * along;
 				if(missBySquared > sphere.radius * sphere.radius)
 					continue;
 				float distance = along - (float)Math.Sqrt(sphere.radius * sphere.radius - missBySquared);
 				if(distance >= 0f && distance <= hitInfo.distance)
-					hitInfo = new RaycastHit { transform = o.transform, distance = distance };
+					hitInfo = new RaycastHit { transform = sphere.transform, distance = distance };
 			}
 			return hitInfo.transform != null;
 		}
@@ -107,7 +106,7 @@ namespace UnityEngine
 		public int pixelWidth = 640;
 		public int pixelHeight = 480;
 
-		public static Camera main => GameObject.all.Where(o => o.activeSelf).Select(o => o.GetComponent<Camera>()).FirstOrDefault(c => c != null);
+		public static Camera main => Engine.Active<Camera>().FirstOrDefault();
 
 		public Ray ScreenPointToRay(Vector3 position)
 		{
