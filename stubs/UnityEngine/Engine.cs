@@ -158,7 +158,7 @@ namespace UnityEngine
 		/// <summary>True while behaviours wait for Start, coroutines run or a scene waits to load.</summary>
 		public static bool Busy => fresh.Count > 0 || coroutines.Count > 0 || SceneManager.pending != null;
 
-		public static void Show(string line) => Console.WriteLine(line);
+		internal static void Show(string line) => Console.WriteLine(line);
 
 		internal static List<T> Active<T>() => GameObject.all.Where(o => o.activeSelf).SelectMany(o => o.components.OfType<T>()).ToList();
 
