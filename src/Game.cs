@@ -94,7 +94,7 @@ public class Game : MonoBehaviour
 			{
 				// Side index 0 to Length-1 becomes a roll of 1 to Length, e.g. index 3 gives 4
 				// moves.
-				closestDice = (float)x;
+				closestDice = x;
 				closestDiceAmount = diceSide;
 			}
 		}
@@ -287,7 +287,7 @@ public class Game : MonoBehaviour
 					StartCoroutine(MovePlayerBackward());
 
 					// wait for time needed for animation
-					yield return new WaitForSeconds((float)backwardSteps*currentPlayer.jumpMaxTime);
+					yield return new WaitForSeconds(backwardSteps*currentPlayer.jumpMaxTime);
 				}
 				// 4 backwards
 				else if(randChance == 1)
@@ -297,7 +297,7 @@ public class Game : MonoBehaviour
 					StartCoroutine(MovePlayerBackward());
 
 					// wait for time needed for animation
-					yield return new WaitForSeconds((float)backwardSteps*currentPlayer.jumpMaxTime);
+					yield return new WaitForSeconds(backwardSteps*currentPlayer.jumpMaxTime);
 				}
 				// 1 forwards
 				else if(randChance == 2)
@@ -307,7 +307,7 @@ public class Game : MonoBehaviour
 					StartCoroutine(MovePlayerForward());
 
 					// wait for time needed for animation
-					yield return new WaitForSeconds((float)forwardSteps*currentPlayer.jumpMaxTime);
+					yield return new WaitForSeconds(forwardSteps*currentPlayer.jumpMaxTime);
 				}
 				// 4 forwards
 				else if(randChance == 3)
@@ -317,7 +317,7 @@ public class Game : MonoBehaviour
 					StartCoroutine(MovePlayerForward());
 
 					// wait for time needed for animation
-					yield return new WaitForSeconds((float)forwardSteps*currentPlayer.jumpMaxTime);
+					yield return new WaitForSeconds(forwardSteps*currentPlayer.jumpMaxTime);
 				}
 
 				// go to next turn
