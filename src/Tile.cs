@@ -38,8 +38,8 @@ public class Tile : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Not called from the shown code. It reads currentPlayer, so it must run after StartDeathTile,
-	/// presumably from an animation event.
+	/// Called by an event of the death animation. It reads currentPlayer, so it must run after
+	/// StartDeathTile.
 	/// </summary>
 	public void StartExplosion()
 	{
